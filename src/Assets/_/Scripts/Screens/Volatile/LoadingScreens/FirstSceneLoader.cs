@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class FirstSceneLoader : MonoBehaviour {
+	// Use this for initialization
+	void Start () {
+        Application.LoadLevel("StartupLoader");
+	}
+
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class LevelShortInfo {
+	public int index;
+	public int dimention;
+}
