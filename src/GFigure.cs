@@ -194,7 +194,7 @@ public class GFigure:MonoBehaviour
 
 	public static void ControlGameType()
 	{
-		if (Global.type == GameType.Triogon)
+		if (Global.type == GameType.Hexagon)
 		{
 			GFigure.maxBranchCount = 5;
 		}
@@ -890,7 +890,7 @@ public class GFigure:MonoBehaviour
 			{
 				continue;
 			}
-			if (Global.type == GameType.Triogon)
+			if (Global.type == GameType.Hexagon)
 			{
 				if (this.AreFigureConnectedToThisRoundFigure(wRf))
 				{
@@ -1583,7 +1583,7 @@ public class GFigure:MonoBehaviour
 				{
 					continue;
 				}
-				if (Global.type == GameType.Triogon)
+				if (Global.type == GameType.Hexagon)
 				{
 					if (!f.AreFigureConnectedToThisRoundFigure(tempF))
 					{

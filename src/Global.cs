@@ -214,12 +214,12 @@ public class Global {
 		int msec = Mathf.RoundToInt(calc*60);
 		
 		calc = seconds/60f;
-		int minutes = Mathf.RoundToInt(seconds/60f);
+		int minutes = (int)(seconds/60f);
 		calc = calc - minutes;
 		int sec = Mathf.RoundToInt(calc*60);
 		
 		calc = minutes/24f;
-		int hours = Mathf.RoundToInt(minutes/24f);
+		int hours = (int)(minutes/24f);
 		calc = calc - hours;
 		int min = Mathf.RoundToInt(calc*24);
 		

@@ -513,7 +513,7 @@ public class Game : MonoBehaviour {
 		ContainerAngle = 0.0f;
 		System.Random rnd = new System.Random(DateTime.Now.Millisecond);
 		int nextFigIndex = 0;
-		if(Global.type == GameType.Hex) {
+		if(Global.type == GameType.Hexagon) {
 			nextFigIndex = rnd.Next(InitRotationMinRotationSteps, InitRotationMaxRotationSteps);
 			ContainerAngle = 60.0f * nextFigIndex;
 		} else {
@@ -530,7 +530,7 @@ public class Game : MonoBehaviour {
 		System.Random rnd = new System.Random(DateTime.Now.Millisecond);
 		int nextFigIndex = 0;
 		
-		if(Global.type == GameType.Hex) {
+		if(Global.type == GameType.Hexagon) {
 			nextFigIndex = rnd.Next(InitRotationMinRotationSteps, InitRotationMaxRotationSteps);
 			ContainerAngle = 60.0f * nextFigIndex;
 		} else if (Global.type == GameType.Quadrogon) {
@@ -794,7 +794,7 @@ public class Game : MonoBehaviour {
 	}
 	
 	public void SetCameraMaxOrtoSize() {
-		if(Global.type == GameType.Hex) {
+		if(Global.type == GameType.Hexagon) {
 			if(Global.GameWithoutAds) {
 				maxCamOrtoSize = 1.25f * (dimension + (dimension-1) * 0.5f) / 2.5f;
 				GameCamera.orthographicSize = maxCamOrtoSize;
@@ -814,7 +814,7 @@ public class Game : MonoBehaviour {
 	}
 	
 	public void SetCameraMaxOrtoSizeAtStart() {
-		if(Global.type == GameType.Hex) {
+		if(Global.type == GameType.Hexagon) {
 			if(Global.GameWithoutAds) {
 				maxCamOrtoSize = 1.25f * (dimension + (dimension-1) * 0.5f) / 2.5f;
 				GameCamera.orthographicSize = maxCamOrtoSize;
@@ -834,7 +834,7 @@ public class Game : MonoBehaviour {
 	}
 	
 	public void SetCameraOrtoSizeAtEnd() {
-		if(Global.type == GameType.Hex) {
+		if(Global.type == GameType.Hexagon) {
 			GameCamera.orthographicSize = 1.25f * (dimension + (dimension-1) * 0.5f) / 2.5f;
 		} else {
 			GameCamera.orthographicSize = 1.25f * dimension * ReklamaSizeCorretionCoefQ / 2.5f;
@@ -1695,7 +1695,7 @@ public class Game : MonoBehaviour {
 	}
 	
 	void CreateGameLevel(bool PlaySaved) {
-		if(Global.type == GameType.Hex) {
+		if(Global.type == GameType.Hexagon) {
 			CreateGameLevelH(PlaySaved);
 		} else if(Global.type == GameType.Quadrogon) {
 			if(Global.gType == GameMode.Quadrogon3D) {

@@ -231,7 +231,7 @@ public class LoginScreenTouchListener : MonoBehaviour
         {
             String nick = keyboard.text;
 
-            nick = Regex.Replace(nick, @"[^A-Za-z\d\.\_\s]", String.Empty);
+            nick = Regex.Replace(nick, @"[^A-Za-z\d\._\s]", String.Empty);
 
 	        if (String.IsNullOrEmpty(nick)){
 		        espNameText.text = "Type your name here ...";

@@ -91,7 +91,7 @@ public class TouchControl : MonoBehaviour {
      }
 
     public static void ControlInitTargetAngle() {
-        if (Global.type == GameMode.Quadrogon)
+        if (Global.type == GameType.Hexagon)
         {
             targetAngle = 60f;
             angleToRotate = 60f;
@@ -254,7 +254,7 @@ public class TouchControl : MonoBehaviour {
 
         //if camera zoom can be changed - unblock it
         float zoom = Game.maxCamOrtoSize - gameCamera.orthographicSize;
-        if (Global.type == GameMode.Quadrogon)
+        if (Global.type == GameType.Hexagon)
         {
             if (!Global.GameWithoutAds)
             {
@@ -676,7 +676,7 @@ public class TouchControl : MonoBehaviour {
                 figure.OnRotated();
                 figure = null;
                 Angle = 0;
-                if (Global.type == GameMode.Quadrogon)
+                if (Global.type == GameType.Hexagon)
                 {
                     targetAngle = 30;
                 }
@@ -694,7 +694,7 @@ public class TouchControl : MonoBehaviour {
         figure.OnRotated();
         figure = null;
         Angle = 0;
-        if (Global.type == GameMode.Quadrogon)
+        if (Global.type == GameType.Hexagon)
         {
             targetAngle = 30;
         }

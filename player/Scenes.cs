@@ -1,0 +1,95 @@
+// The scenes that the game's code loads by name, built here as Unity's editor would have saved them.
+using System;
+using System.Reflection;
+using UnityEngine;
+
+public static partial class Scenes
+{
+    // Every method named BuildNAME builds the scene NAME.
+    public static void Register()
+    {
+        foreach (MethodInfo m in typeof(Scenes).GetMethods(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
+        {
+            if (m.Name.StartsWith("Build"))
+            {
+                MethodInfo build = m;
+                Engine.Scenes[m.Name.Substring(5)] = () =>
+                {
+                    Program.ShowExtras.Clear();
+                    build.Invoke(null, null);
+                };
+            }
+        }
+        Engine.UnknownScene = name => Console.WriteLine(name == "Top" ? "scene Top is not part of this code" : "scene " + name + " is not built");
+    }
+
+    static GameObject Obj(string name, GameObject parent, float x, float y, float z)
+    {
+        GameObject go = new GameObject(name);
+        if (parent != null)
+        {
+            go.transform.parent = parent.transform;
+        }
+        go.transform.localPosition = new Vector3(x, y, z);
+        return go;
+    }
+
+    // A button: an object with a box collider facing a camera that looks along +z.
+    static GameObject Button(string name, GameObject parent, float x, float y, float z)
+    {
+        GameObject go = Obj(name, parent, x, y, z);
+        go.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.15f, 0.05f);
+        return go;
+    }
+
+    static Camera Cam(string name, float x, float y, float z, float size)
+    {
+        Camera cam = Obj(name, null, x, y, z).AddComponent<Camera>();
+        cam.orthographicSize = size;
+        return cam;
+    }
+
+    static exSpriteFont Text(string name, GameObject parent, string text)
+    {
+        exSpriteFont font = Obj(name, parent, 0, 0, 0).AddComponent<exSpriteFont>();
+        font.text = text;
+        return font;
+    }
+
+    static exSprite Sprite(string name, GameObject parent, exAtlas atlas, int index)
+    {
+        exSprite sprite = Obj(name, parent, 0, 0, 0).AddComponent<exSprite>();
+        sprite.width = 1f;
+        sprite.height = 1f;
+        sprite.SetSprite(atlas, index);
+        return sprite;
+    }
+
+    static exAtlas Atlas(string name)
+    {
+        return new exAtlas { name = name };
+    }
+
+    static AudioClip Clip(string name)
+    {
+        return new AudioClip { name = name };
+    }
+
+    static EventListener Listener()
+    {
+        return new GameObject("EventListener").AddComponent<EventListener>();
+    }
+
+    static ButtonClickSound ClickSound()
+    {
+        GameObject go = new GameObject("ClickSound");
+        go.AddComponent<AudioSource>().clip = Clip("click");
+        return go.AddComponent<ButtonClickSound>();
+    }
+
+    static GameObject Hidden(GameObject go)
+    {
+        go.SetActiveRecursively(false);
+        return go;
+    }
+}
