@@ -26,6 +26,9 @@ public class RateDialogTouchListener : MonoBehaviour
     void Awake()
     {
         iav = base.gameObject.GetComponent<InternetAvailability>();
+        AdsLoader.GetComponent<ImageLoaderAdsCamera>().OnSuccessAdsImageLoaded += new ImageLoaderAdsCamera.SuccessAdsImageLoaded(OnSuccessAdsImageLoaded);
+        AdsLoader.GetComponent<AdsLoaderTouchListener>().OnCancelViewAdsPressed += new AdsLoaderTouchListener.CancelViewAdsPressed(OnCancelViewAdsPressed);
+        AdsLoader.GetComponent<AdsLoaderTouchListener>().OnAfterViewAds += new AdsLoaderTouchListener.AfterViewAds(OnAfterViewAds);
 
         if (NeedToShowRateDialog())
         {
