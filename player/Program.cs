@@ -61,7 +61,7 @@ public static class Program
             case "figure":
                 int index = int.Parse(words[1]);
                 GFigure figure = GFigure.Figures.FirstOrDefault(f => f.Index == index);
-                TapObject(figure == null ? null : figure.gameObject);
+                TapObject(figure == null ? null : figure.gameObject, true);
                 break;
             case "type":
                 TouchScreenKeyboard.Type(rest);
@@ -112,7 +112,7 @@ public static class Program
     }
 
     // The screen point where the camera that sees the object shows its collider's centre.
-    public static Vector2? ScreenPointOf(GameObject go)
+    public static Vector2? ScreenPointOf(GameObject go, bool inView)
     {
         BoxCollider box = go.GetComponent<BoxCollider>();
         Vector3 centre = go.transform.TransformPoint(box == null ? Vector3.zero : box.center);
@@ -130,12 +130,13 @@ public static class Program
             }
             seen = seen ?? new Vector2(p.x, p.y);
         }
-        return seen;
+        return inView ? null : seen;
     }
 
-    static void TapObject(GameObject go)
+    // A tile is tapped only where its camera's ray meets it first (on the cube, a face turned away is not).
+    static void TapObject(GameObject go, bool inView = false)
     {
-        Vector2? p = go == null ? null : ScreenPointOf(go);
+        Vector2? p = go == null ? null : ScreenPointOf(go, inView);
         if (p == null)
         {
             Console.WriteLine("nothing to tap");

@@ -17,6 +17,7 @@ public class GlobalStartupSettingsReader : MonoBehaviour {
 
 		Global.RemoveKey(Global.GameAdsShown);
 		Global.RemoveKey(Global.JustRated);
+		Global.SetDontDestroyOnLoadAudioPlayerAndStartPlay(Global.SoundOn);
 	}
 
 	void Start () {

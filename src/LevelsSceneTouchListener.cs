@@ -14,7 +14,7 @@ public class LevelsSceneTouchListener : MonoBehaviour {
 	}
 	
 	void Start () {
-		
+		mbc.transform.Find("Sound").GetComponent<GameMenuItem>().SetPressedValue(Global.SoundOn);
 	}
 	
 	void LevelPlateClicked (LevelPlate lp)
@@ -78,6 +78,7 @@ public class LevelsSceneTouchListener : MonoBehaviour {
 				
 				gmi.PressButton();
 				Global.SoundOn = gmi.IsPressed();
+				Global.ControlAudioPlayerSound();
 			
 				Global.RemoveKey ("sound");
 				PlayerPrefs.SetString ("sound", Global.SoundOn.ToString());
