@@ -61,7 +61,7 @@ public static class Program
             case "figure":
                 int index = int.Parse(words[1]);
                 GFigure figure = GFigure.Figures.FirstOrDefault(f => f.Index == index);
-                TapObject(figure == null ? null : figure.gameObject, true);
+                TapObject(figure == null ? null : figure.gameObject, GFigure.game.GameCamera);
                 break;
             case "type":
                 TouchScreenKeyboard.Type(rest);
@@ -112,12 +112,12 @@ public static class Program
     }
 
     // The screen point where the camera that sees the object shows its collider's centre.
-    public static Vector2? ScreenPointOf(GameObject go, bool inView)
+    public static Vector2? ScreenPointOf(GameObject go, Camera only)
     {
         BoxCollider box = go.GetComponent<BoxCollider>();
         Vector3 centre = go.transform.TransformPoint(box == null ? Vector3.zero : box.center);
         Vector2? seen = null;
-        foreach (Camera cam in Cameras())
+        foreach (Camera cam in only != null ? new[] { only } : Cameras())
         {
             Vector3 p = cam.WorldToScreenPoint(centre);
             if (p.z <= 0 || p.x < 0 || p.y < 0 || p.x > Screen.width || p.y > Screen.height)
@@ -130,13 +130,13 @@ public static class Program
             }
             seen = seen ?? new Vector2(p.x, p.y);
         }
-        return inView ? null : seen;
+        return only != null ? null : seen;
     }
 
-    // A tile is tapped only where its camera's ray meets it first (on the cube, a face turned away is not).
-    static void TapObject(GameObject go, bool inView = false)
+    // A tile is tapped only where the game camera's ray meets it first (on the cube, a face turned away is not).
+    static void TapObject(GameObject go, Camera only = null)
     {
-        Vector2? p = go == null ? null : ScreenPointOf(go, inView);
+        Vector2? p = go == null ? null : ScreenPointOf(go, only);
         if (p == null)
         {
             Console.WriteLine("nothing to tap");

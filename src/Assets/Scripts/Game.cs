@@ -240,6 +240,12 @@ public class Game : MonoBehaviour {
 			}
 		}
 		
+		GameMenuItem soundItem = SoundMenu.GetComponent<GameMenuItem>();
+		if(soundItem.IsPressed() != Global.SoundOn) {
+			soundItem.PressButton();
+		}
+		GameCamera.audio.volume = Global.SoundOn ? 1 : 0;
+		
 		if(ContainerAngle != 0) {
 			FiguresContainer.transform.rotation = new Quaternion(0, 0, 0, 0);
 			ContainerAngle = 0.0f;
