@@ -127,7 +127,7 @@ public class Game3DTests : IDisposable
             {
                 Assert.Contains(f, n.RoundFigures);
                 float d = (n.transform.position - f.transform.position).magnitude;
-                Assert.True(Math.Abs(d - 1f) < 0.01f || Math.Abs(d - Mathf.Sqrt(0.5f)) < 0.01f, f.Index + "-" + n.Index + ": " + d);
+                Assert.True(Math.Abs(d - 1f) < 0.01f || Math.Abs(d - (float)Math.Sqrt(0.5)) < 0.01f, f.Index + "-" + n.Index + ": " + d);
             }
         }
     }

@@ -31,19 +31,10 @@ public class iTween : MonoBehaviour
     bool finished;
     string onComplete;
     GameObject onCompleteTarget;
-    object onCompleteParams;
 
     public static Hashtable Hash(params object[] args)
     {
         Hashtable table = new Hashtable();
-        if (args == null)
-        {
-            return table;
-        }
-        if (args.Length % 2 != 0)
-        {
-            Console.WriteLine("iTween.Hash: odd number of arguments, the last one is ignored");
-        }
         for (int i = 0; i + 1 < args.Length; i += 2)
         {
             table[args[i]] = args[i + 1];
@@ -63,39 +54,14 @@ public class iTween : MonoBehaviour
 
     static void Launch(GameObject target, Hashtable args, Kind kind)
     {
-        if (target == null)
-        {
-            return;
-        }
         Dictionary<string, object> values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
-        if (args != null)
+        foreach (DictionaryEntry entry in args)
         {
-            foreach (DictionaryEntry entry in args)
-            {
-                if (entry.Key != null)
-                {
-                    values[entry.Key.ToString()] = entry.Value;
-                }
-            }
+            values[entry.Key.ToString()] = entry.Value;
         }
 
-        Vector3 amount = values.TryGetValue("amount", out object a) && a is Vector3 v ? v : Vector3.zero;
-        amount = new Vector3(Number(values, "x", amount.x), Number(values, "y", amount.y), Number(values, "z", amount.z));
-
-        float duration;
-        if (values.ContainsKey("time"))
-        {
-            duration = Number(values, "time", 1f);
-        }
-        else if (values.ContainsKey("speed"))
-        {
-            float speed = Number(values, "speed", 0f);
-            duration = speed > 0f ? amount.magnitude / speed : 0f;
-        }
-        else
-        {
-            duration = 1f;
-        }
+        Vector3 amount = new Vector3(Number(values, "x", 0f), Number(values, "y", 0f), Number(values, "z", 0f));
+        float duration = values.ContainsKey("time") ? Number(values, "time", 1f) : amount.magnitude / Number(values, "speed", 1f);
 
         iTween tween = target.AddComponent<iTween>();
         tween.kind = kind;
@@ -103,19 +69,7 @@ public class iTween : MonoBehaviour
         tween.duration = Math.Max(0f, duration);
         tween.delayLeft = Math.Max(0f, Number(values, "delay", 0f));
         tween.onComplete = values.TryGetValue("oncomplete", out object name) && name != null ? name.ToString() : null;
-        tween.onCompleteTarget = target;
-        if (values.TryGetValue("oncompletetarget", out object t) && t != null)
-        {
-            if (t is GameObject go)
-            {
-                tween.onCompleteTarget = go;
-            }
-            else if (t is Component c)
-            {
-                tween.onCompleteTarget = c.gameObject;
-            }
-        }
-        values.TryGetValue("oncompleteparams", out tween.onCompleteParams);
+        tween.onCompleteTarget = values.TryGetValue("oncompletetarget", out object t) ? (GameObject)t : target;
     }
 
     static float Number(Dictionary<string, object> values, string key, float fallback)
@@ -171,7 +125,7 @@ public class iTween : MonoBehaviour
             Destroy(this);
             if (onComplete != null && onCompleteTarget != null)
             {
-                onCompleteTarget.SendMessage(onComplete, onCompleteParams);
+                onCompleteTarget.SendMessage(onComplete);
             }
         }
     }

@@ -10,7 +10,6 @@ namespace UnityEngine
         public float orthographicSize = 5f;
         public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
         public float depth;
 
         public static Camera main
@@ -199,7 +198,6 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1f;
         public bool loop;
-        public bool playOnAwake;
         public bool isPlaying { get; private set; }
 
         public void Play()
@@ -226,14 +224,11 @@ namespace UnityEngine
     {
         public int fingerId;
         public Vector2 position;
-        public Vector2 deltaPosition;
         public TouchPhase phase;
     }
 
     public struct AccelerationEvent
     {
-        public Vector3 acceleration;
-        public float deltaTime;
     }
 
     public enum KeyCode

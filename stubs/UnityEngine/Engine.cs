@@ -388,7 +388,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized || f.IsInitOnly)
+                    if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly)
                     {
                         continue;
                     }
@@ -443,11 +443,6 @@ namespace UnityEngine
     public static class Application
     {
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
-
-        public static string loadedLevelName
-        {
-            get { return Engine.SceneName; }
-        }
 
         public static void LoadLevel(string name)
         {

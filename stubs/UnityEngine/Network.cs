@@ -121,21 +121,6 @@ namespace UnityEngine
             get { lock (gate) { return errorText; } }
         }
 
-        public byte[] bytes
-        {
-            get { lock (gate) { return data; } }
-        }
-
-        public string text
-        {
-            get
-            {
-                byte[] b = bytes;
-                int start = b.Length >= 3 && b[0] == 0xEF && b[1] == 0xBB && b[2] == 0xBF ? 3 : 0;
-                return Encoding.UTF8.GetString(b, start, b.Length - start);
-            }
-        }
-
         // Decoded once the download is done; an 8x8 placeholder when the bytes are no image.
         public Texture2D texture
         {

@@ -332,28 +332,12 @@ namespace UnityEngine
             return Engine.StartRoutine(new Coroutine(this, routine, methodName));
         }
 
-        public void StopCoroutine(string methodName)
-        {
-            foreach (Coroutine c in routines)
-            {
-                if (c.method == methodName)
-                {
-                    c.done = true;
-                }
-            }
-        }
-
         public void StopAllCoroutines()
         {
             foreach (Coroutine c in routines)
             {
                 c.done = true;
             }
-        }
-
-        public static void print(object message)
-        {
-            Console.WriteLine(message);
         }
     }
 
