@@ -84,18 +84,10 @@ public static partial class Scenes
 
     static exSprite GameMenuSprite(string name, string itemName, GameObject parent, exAtlas atlas, int normal, int pressed, Camera cam)
     {
-        exSprite sprite = Sprite(name, parent, atlas, normal);
-        sprite.width = 0.5f;
-        sprite.height = 0.5f;
-        sprite.tag = "Menu";
-        sprite.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.1f);
-        GameMenuItem item = sprite.gameObject.AddComponent<GameMenuItem>();
-        item.Name = itemName;
-        item.atlas = atlas;
-        item.normalAtlasIndex = normal;
-        item.pressedAtlasIndex = pressed;
+        GameMenuItem item = MenuButton(name, itemName, parent, atlas, normal, pressed, 0.5f);
+        item.tag = "Menu";
         item.mc = cam;
-        return sprite;
+        return item.GetComponent<exSprite>();
     }
 
     static void DialogButton(string name, GameObject dialog, float x)

@@ -115,16 +115,8 @@ public static partial class Scenes
     // A menu item of the Levels camera, placed by GameMenuItem.Start in a corner of the screen.
     static void MenuItem(string name, Camera cam, exAtlas atlas, MenuButtonPosition position, int normal, int pressed)
     {
-        exSprite sprite = Sprite(name, cam.gameObject, atlas, normal);
-        sprite.width = 0.3f;
-        sprite.height = 0.3f;
-        sprite.transform.localRotation = Quaternion.identity;
-        sprite.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.05f);
-        GameMenuItem item = sprite.gameObject.AddComponent<GameMenuItem>();
-        item.Name = name;
-        item.atlas = atlas;
-        item.normalAtlasIndex = normal;
-        item.pressedAtlasIndex = pressed;
+        GameMenuItem item = MenuButton(name, name, cam.gameObject, atlas, normal, pressed, 0.3f);
+        item.transform.localRotation = Quaternion.identity;
         item.position = position;
         item.Y = 0.5f;
     }

@@ -65,6 +65,21 @@ public static partial class Scenes
         return sprite;
     }
 
+    // A menu button: a sprite with a box collider and a GameMenuItem that knows its two frames.
+    static GameMenuItem MenuButton(string name, string itemName, GameObject parent, exAtlas atlas, int normal, int pressed, float size)
+    {
+        exSprite sprite = Sprite(name, parent, atlas, normal);
+        sprite.width = size;
+        sprite.height = size;
+        sprite.gameObject.AddComponent<BoxCollider>().size = new Vector3(size, size, 0.05f);
+        GameMenuItem item = sprite.gameObject.AddComponent<GameMenuItem>();
+        item.Name = itemName;
+        item.atlas = atlas;
+        item.normalAtlasIndex = normal;
+        item.pressedAtlasIndex = pressed;
+        return item;
+    }
+
     static exAtlas Atlas(string name)
     {
         return new exAtlas { name = name };
