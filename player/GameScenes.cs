@@ -69,7 +69,7 @@ public static partial class Scenes
         game.ResultDialog = Hidden(result);
         game.PausedMessageContainer = Hidden(paused);
         game.MenuContainer = menu;
-        game.LoadingMessage = Hidden(Text("LoadingMessage", null, "Loading ...").gameObject);
+        game.LoadingMessage = Loading();
         game.ClickSound = Clip("click");
         game.ProperConnectionSound = Clip("joined");
         game.SuccessEndedLevelSound = Clip("win");

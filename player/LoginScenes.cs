@@ -19,8 +19,7 @@ public static partial class Scenes
 
     static void BuildLoginScreen()
     {
-        Camera cam = Cam("MainCamera", 0, 0, -2, 1);
-        cam.tag = "MainCamera";
+        Camera cam = MainCam();
         EventListener listener = Listener();
         ButtonClickSound bcs = ClickSound();
         exAtlas labels = Atlas("Labels");
@@ -44,7 +43,7 @@ public static partial class Scenes
         Button("NoExitGame", confirm, 0, 0, 0);
         Button("CancelExitGame", confirm, 0.5f, 0, 0);
         Hidden(confirm);
-        GameObject loading = Hidden(Text("LoadingMessage", null, "Loading ...").gameObject);
+        GameObject loading = Loading();
 
         GameObject label = Sprite("Label", null, labels, 0).gameObject;
         LoginScreenTouchListener login = label.AddComponent<LoginScreenTouchListener>();

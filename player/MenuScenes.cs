@@ -7,8 +7,7 @@ public static partial class Scenes
 {
     static void BuildGameMode()
     {
-        Camera cam = Cam("MainCamera", 0, 0, -2, 1);
-        cam.tag = "MainCamera";
+        Camera cam = MainCam();
         EventListener listener = Listener();
         ButtonClickSound bcs = ClickSound();
 
@@ -16,7 +15,7 @@ public static partial class Scenes
         Button("GoSimple", window, 0, 0.3f, 0);
         Button("GoHard", window, 0, 0, 0);
         Button("Back", window, 0, -0.5f, 0);
-        GameObject loading = Hidden(Text("LoadingMessage", null, "Loading ...").gameObject);
+        GameObject loading = Loading();
         exAtlas arrows = Atlas("Arrows");
 
         GameModesWindowTouchLestener modes = cam.gameObject.AddComponent<GameModesWindowTouchLestener>();
@@ -40,7 +39,7 @@ public static partial class Scenes
         cam.transform.rotation = Quaternion.Euler(90, 0, 0);
         EventListener listener = Listener();
         ButtonClickSound bcs = ClickSound();
-        GameObject loading = Hidden(Text("LoadingMessage", null, "Loading ...").gameObject);
+        GameObject loading = Loading();
 
         MenuButtonsController menu = cam.gameObject.AddComponent<MenuButtonsController>();
         menu.evntListener = listener;
@@ -95,14 +94,13 @@ public static partial class Scenes
 
     static void BuildAbout()
     {
-        Camera cam = Cam("MainCamera", 0, 0, -2, 1);
-        cam.tag = "MainCamera";
+        Camera cam = MainCam();
         EventListener listener = Listener();
         ButtonClickSound bcs = ClickSound();
 
         GameObject window = Obj("AboutWindow", null, 0, 0, 0);
         Button("Back", window, 0, -0.5f, 0);
-        GameObject loading = Hidden(Text("LoadingMessage", null, "Loading ...").gameObject);
+        GameObject loading = Loading();
 
         AboutWindowTouchListener about = cam.gameObject.AddComponent<AboutWindowTouchListener>();
         about.evntListener = listener;

@@ -49,6 +49,19 @@ public static partial class Scenes
         return cam;
     }
 
+    // The camera of the menu screens: tagged, so that Camera.main finds it.
+    static Camera MainCam()
+    {
+        Camera cam = Cam("MainCamera", 0, 0, -2, 1);
+        cam.tag = "MainCamera";
+        return cam;
+    }
+
+    static GameObject Loading()
+    {
+        return Hidden(Text("LoadingMessage", null, "Loading ...").gameObject);
+    }
+
     static exSpriteFont Text(string name, GameObject parent, string text)
     {
         exSpriteFont font = Obj(name, parent, 0, 0, 0).AddComponent<exSpriteFont>();

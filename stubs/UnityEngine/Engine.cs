@@ -359,7 +359,6 @@ namespace UnityEngine
         {
             GameObject go = new GameObject(source.name);
             go.tag = source.tag;
-            go.layer = source.layer;
             go.active = source.active;
             map[source] = go;
             Transform t = go.transform;
@@ -431,13 +430,9 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        OSXEditor,
-        OSXPlayer,
         WindowsPlayer,
-        WindowsEditor,
         IPhonePlayer,
-        Android,
-        LinuxPlayer
+        Android
     }
 
     public static class Application

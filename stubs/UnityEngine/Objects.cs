@@ -76,11 +76,6 @@ namespace UnityEngine
         [NonSerialized] internal long order;
         bool activeSelf = true;
         public string tag = "Untagged";
-        public int layer;
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name)
         {
@@ -271,44 +266,30 @@ namespace UnityEngine
 
     public sealed class Coroutine : YieldInstruction
     {
-        internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        readonly IEnumerator routine;
         internal readonly MonoBehaviour owner;
-        internal readonly string method;
         internal float resumeAt;
         internal bool done;
 
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine, string method)
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            this.method = method;
-            stack.Push(routine);
+            this.routine = routine;
         }
 
         // Runs the routine to its next yield; false once it has ended.
         internal bool Step()
         {
-            while (stack.Count > 0)
+            if (!routine.MoveNext())
             {
-                IEnumerator top = stack.Peek();
-                if (!top.MoveNext())
-                {
-                    stack.Pop();
-                    continue;
-                }
-                object current = top.Current;
-                if (current is WaitForSeconds wait)
-                {
-                    resumeAt = Time.time + wait.seconds;
-                }
-                else if (current is IEnumerator nested)
-                {
-                    stack.Push(nested);
-                    continue;
-                }
-                return true;
+                done = true;
+                return false;
             }
-            done = true;
-            return false;
+            if (routine.Current is WaitForSeconds wait)
+            {
+                resumeAt = Time.time + wait.seconds;
+            }
+            return true;
         }
     }
 
@@ -318,7 +299,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
-            return Engine.StartRoutine(new Coroutine(this, routine, null));
+            return Engine.StartRoutine(new Coroutine(this, routine));
         }
 
         public Coroutine StartCoroutine(string methodName)
@@ -329,7 +310,7 @@ namespace UnityEngine
         public Coroutine StartCoroutine(string methodName, object value)
         {
             IEnumerator routine = (IEnumerator)Engine.Call(this, methodName, value);
-            return Engine.StartRoutine(new Coroutine(this, routine, methodName));
+            return Engine.StartRoutine(new Coroutine(this, routine));
         }
 
         public void StopAllCoroutines()
@@ -339,10 +320,5 @@ namespace UnityEngine
                 c.done = true;
             }
         }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class SerializeField : Attribute
-    {
     }
 }
