@@ -14,6 +14,7 @@ public static partial class Scenes
         GameObject window = Obj("GameModesWindow", null, 0, 0, 0);
         Button("GoSimple", window, 0, 0.3f, 0);
         Button("GoHard", window, 0, 0, 0);
+        Button("Go3D", window, 0, -0.25f, 0);
         Button("Back", window, 0, -0.5f, 0);
         GameObject loading = Loading();
         exAtlas arrows = Atlas("Arrows");

@@ -53,6 +53,15 @@ public class GameModesWindowTouchLestener : MonoBehaviour {
 					Global.CenterLevelPlateIndex = 0;
 					Application.LoadLevel("Levels");
 				break;
+				case "Go3D":
+					if (!Global.GameWith3DMode)
+						break;
+					bcs.Play();
+					ShowLoading();
+					Global.gType = GameMode.Quadrogon3D;
+					Global.CenterLevelPlateIndex = 0;
+					Application.LoadLevel("Levels");
+				break;
 			}
 		}
 	}

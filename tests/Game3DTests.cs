@@ -5,7 +5,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// No screen of the game picks the 3D mode, so these run the player's scenes in this process with the mode set.
+// These run the player's scenes in this process, with the Mode3D entitlement set by the test.
 [Collection("engine")]
 public class Game3DTests : IDisposable
 {
@@ -18,13 +18,14 @@ public class Game3DTests : IDisposable
         PlayerPrefs.DeleteAll();
         Global._3DResults.Clear();
         Global.type = GameType.Quadrogon;
-        Global.gType = GameMode.Quadrogon3D;
+        Global.GameWith3DMode = true;
         Global.GameWithoutAds = true;
         Global.CenterLevelPlateIndex = 0;
         Scenes.Register();
         Console.SetOut(output);
-        Engine.LoadScene("Levels");
+        Engine.LoadScene("GameMode");
         Engine.Run(0.1f);
+        Program.Execute("tap Go3D");
     }
 
     public void Dispose()
@@ -34,6 +35,7 @@ public class Game3DTests : IDisposable
         PlayerPrefs.DeleteAll();
         Global.type = GameType.Hexagon;
         Global.gType = GameMode.Simple;
+        Global.GameWith3DMode = false;
         Global.GameWithoutAds = false;
     }
 
@@ -82,6 +84,7 @@ public class Game3DTests : IDisposable
     [Fact]
     public void CubeIsBuiltTurnedZoomedAndWon()
     {
+        Assert.Contains("plates 2 3\n", Do("show"));
         string show = Do("tap 400 240", "show");
         Assert.Contains("scene Game3D", show);
         Dictionary<int, string> target = Codes(show);

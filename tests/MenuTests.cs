@@ -13,8 +13,10 @@ public class MenuTests
     {
         using (PlayerRun run = new PlayerRun())
         {
-            string output = run.Run("Quadrogon", "tap PlayBtn", "show", "wait 3.2", "show", "tap GoSimple", "show", "tap Back", "tap GoHard", "show", "tap Back", "tap Back");
+            string output = run.Run("Quadrogon", "tap PlayBtn", "tap Go3D", "show", "wait 3.2", "show", "tap GoSimple", "show", "tap Back", "tap GoHard", "show", "tap Back", "tap Back");
             string[] shows = output.Split("\nscreen ");
+            Assert.StartsWith("GameMode\n", shows[1]);
+            Assert.Contains("object Go3D", shows[1]);
             Assert.Contains("sprite ArrowsVertical", shows[1]);
             Assert.DoesNotContain("ArrowsHorizontal", shows[1]);
             Assert.Contains("sprite ArrowsHorizontal", shows[2]);
