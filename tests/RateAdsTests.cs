@@ -4,6 +4,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
@@ -60,18 +61,29 @@ public class RateAdsTests
             Assert.All(server.Requests, line => Assert.Equal("GET http://www.ads-host.example/Images/Hexagon.jpg HTTP/1.1", line));
             Assert.Equal(2, server.Requests.Count);
         }
+        using (PlayerRun run = new PlayerRun())
+        using (AdServer server = new AdServer(3000))
+        {
+            run.Proxy = server.Url;
+            string output = run.Run("Hexagon", "wait 4", "show");
+            Assert.DoesNotContain("object EvlafenAdsImage", output);
+            Assert.Contains("object PlayBtn", output);
+            Assert.Null(run.Pref("GameAdsShown"));
+        }
     }
 
-    // Answers every request on a loopback port with a 4x2 PNG; used as the player's http proxy.
+    // Answers every request on a loopback port with a 4x2 PNG, or after a delay with 404; used as the player's http proxy.
     sealed class AdServer : IDisposable
     {
         static readonly byte[] Png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAQAAAACCAIAAADwyuo0AAAAEElEQVR42mP4z8AARwzIHABvqgf5aN2vpwAAAABJRU5ErkJggg==");
         readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
         readonly Task loop;
+        readonly int missingAfterMs;
         public readonly ConcurrentQueue<string> Requests = new ConcurrentQueue<string>();
 
-        public AdServer()
+        public AdServer(int missingAfterMs = -1)
         {
+            this.missingAfterMs = missingAfterMs;
             listener.Start();
             loop = Task.Run(Serve);
         }
@@ -84,6 +96,7 @@ public class RateAdsTests
         void Serve()
         {
             byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: image/png\r\nContent-Length: " + Png.Length + "\r\nConnection: close\r\n\r\n");
+            byte[] missing = Encoding.ASCII.GetBytes("HTTP/1.1 404 Not Found\r\nContent-Length: 0\r\nConnection: close\r\n\r\n");
             try
             {
                 while (true)
@@ -96,6 +109,12 @@ public class RateAdsTests
                         Requests.Enqueue(reader.ReadLine());
                         while (!string.IsNullOrEmpty(reader.ReadLine()))
                         {
+                        }
+                        if (missingAfterMs >= 0)
+                        {
+                            Thread.Sleep(missingAfterMs);
+                            stream.Write(missing, 0, missing.Length);
+                            continue;
                         }
                         stream.Write(head, 0, head.Length);
                         stream.Write(Png, 0, Png.Length);

@@ -247,7 +247,7 @@ public class Game : MonoBehaviour {
 		GameCamera.audio.volume = Global.SoundOn ? 1 : 0;
 		
 		if(ContainerAngle != 0) {
-			FiguresContainer.transform.rotation = new Quaternion(0, 0, 0, 0);
+			FiguresContainer.transform.rotation = Quaternion.identity;
 			ContainerAngle = 0.0f;
 		}
 		
@@ -590,7 +590,7 @@ public class Game : MonoBehaviour {
 		GFigure.DestroyFigures();
 		
 		if(ContainerAngle != 0) {
-			FiguresContainer.transform.rotation = new Quaternion(0, 0, 0, 0);
+			FiguresContainer.transform.rotation = Quaternion.identity;
 			ContainerAngle = 0.0f;
 		}
 		Global.GAMING = false;

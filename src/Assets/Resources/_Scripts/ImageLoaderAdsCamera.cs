@@ -69,11 +69,11 @@ public class ImageLoaderAdsCamera : MonoBehaviour {
 	
         WWW www = new WWW(address);
         yield return null;
+        while (!www.isDone) { yield return null; }
         
         //if loaded
     if (www.error == null)
         {
-            while (!www.isDone) { yield return null; }
             
             //fit image size and scale
             ImageContainer.gameObject.SetActiveRecursively(true);

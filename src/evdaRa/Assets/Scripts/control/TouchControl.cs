@@ -108,7 +108,7 @@ public class TouchControl : MonoBehaviour {
 
     public void SetToInitial() {      
         this.transform.localScale = new Vector3(1, 1, 1);
-        this.transform.localRotation = new Quaternion(0, 0, 0, 0);
+        this.transform.localRotation = Quaternion.identity;
         this.transform.localPosition = new Vector3(0, 0, 0);
     }
 
