@@ -1043,7 +1043,6 @@ public class GFigure:MonoBehaviour
 	{
 		Vector3 vector = new Vector3(0f, 1f, 0f);
 		base.transform.Rotate(vector, (float)angle);
-		vector = new Vector3(0f, 1f, 0f);
 	}
 
 	public void RotationX(double angle)
@@ -1130,12 +1129,12 @@ public class GFigure:MonoBehaviour
 				this.finalAngle = (int)TouchControl.targetAngle * ctr;
 				this.Initialized = true;
 			}
-			float ss = Time.deltaTime * 200f * ((float)this.finalAngle / TouchControl.targetAngle);
+			float ss = Time.deltaTime * 200f * (this.finalAngle / TouchControl.targetAngle);
 			this.initRotAngle += ss;
-			if (this.initRotAngle >= (float)this.finalAngle)
+			if (this.initRotAngle >= this.finalAngle)
 			{
-				ss += (float)this.finalAngle - this.initRotAngle;
-				this.initRotAngle = (float)this.finalAngle;
+				ss += this.finalAngle - this.initRotAngle;
+				this.initRotAngle = this.finalAngle;
 				this.InitRotated = true;
 			}
 			base.gameObject.transform.Rotate(new Vector3(0f, 0f, -ss));

@@ -320,7 +320,7 @@ public class Game : MonoBehaviour {
 			return;
 		}
 		
-		if(Screen.width < (float)800) {
+		if(Screen.width < 800) {
 			GameObject.Find("NoADS").transform.Translate(new Vector3(25f, 0f, 0f));
 		}
 	}

@@ -257,7 +257,7 @@ public class ELTouchControl : MonoBehaviour
 			this.LevelsPlates.Remove(plate);
 			this.LevelsPlates.Add(plate);
 		}
-		int leftCount = (int)((float)(this.LevelsPlates.Count - 1) / 2f);
+		int leftCount = (int)((this.LevelsPlates.Count - 1) / 2f);
 		float posX = this.CenterLevelPlate.GetComponent<LevelPlate>().oeWidth / 2f + this.BetweenPlatesDistance;
 		for (int j = 1; j <= this.LevelsPlates.Count - 1 - leftCount; j++)
 		{
@@ -401,8 +401,8 @@ public class ELTouchControl : MonoBehaviour
 			return;
 		}
 		exSprite sprite = this.CenterLevelPlate.GetComponent<exSprite>();
-		float x = sprite.gameObject.transform.localScale.x * sprite.scale.x * (float)sprite.width;
-		float y = sprite.gameObject.transform.localScale.y * sprite.scale.y * (float)sprite.height;
+		float x = sprite.gameObject.transform.localScale.x * sprite.scale.x * sprite.width;
+		float y = sprite.gameObject.transform.localScale.y * sprite.scale.y * sprite.height;
 		this.centerPlatePrefabCollider.transform.position = new Vector3(this.CenterLevelPlate.transform.position.x, this.CenterLevelPlate.transform.position.y, this.CenterLevelPlate.transform.position.z);
 		this.centerPlatePrefabCollider.transform.rotation = new Quaternion(this.CenterLevelPlate.transform.rotation.x, this.CenterLevelPlate.transform.rotation.y, this.CenterLevelPlate.transform.rotation.z, this.CenterLevelPlate.transform.rotation.w);
 		this.centerPlatePrefabCollider.transform.localScale = new Vector3(x, y, 1f);

@@ -472,8 +472,8 @@ public class TouchControl : MonoBehaviour {
 
         beforeLocation = pnt;
 
-        this.transform.RotateAroundLocal(new Vector3(1, 0, 0), (float)delta.y * rotationSensitivity3D);
-        this.transform.RotateAroundLocal(new Vector3(0, 1, 0), -(float)delta.x * rotationSensitivity3D);
+        this.transform.RotateAroundLocal(new Vector3(1, 0, 0), delta.y * rotationSensitivity3D);
+        this.transform.RotateAroundLocal(new Vector3(0, 1, 0), -delta.x * rotationSensitivity3D);
         
         angleX3D = this.transform.localEulerAngles.x;
         angleY3D = this.transform.localEulerAngles.y;
