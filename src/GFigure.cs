@@ -234,7 +234,7 @@ public class GFigure:MonoBehaviour
 			return;
 		}
 		System.Random random = new System.Random((new System.Random()).Next(0, 1000000));
-		int rand = random.Next(0, notNullRoundFigures.Count - 1);
+		int rand = random.Next(0, notNullRoundFigures.Count);
 		fg.empty = false;
 		GFigure roundFig = notNullRoundFigures[rand];
 		int currentFigureOppositeFigureIndex = fg.RoundFigures.IndexOf(roundFig);
@@ -307,7 +307,7 @@ public class GFigure:MonoBehaviour
 					}
 				}
 				random = new System.Random((new System.Random()).Next(0, 1000000));
-				int rand2 = random.Next(0, notEmptyNotExeptionFigs.Count - 1);
+				int rand2 = random.Next(0, notEmptyNotExeptionFigs.Count);
 				roundFig = notEmptyNotExeptionFigs[rand2];
 				currentFigureOppositeFigureIndex = emptyFig.RoundFigures.IndexOf(roundFig);
 				emptyFig.BusyIndexes[currentFigureOppositeFigureIndex] = 1;
@@ -350,7 +350,7 @@ public class GFigure:MonoBehaviour
 			return;
 		}
 		System.Random random = new System.Random((new System.Random()).Next(0, 1000000));
-		int rand = random.Next(0, notNullRoundFigures.Count - 1);
+		int rand = random.Next(0, notNullRoundFigures.Count);
 		fg.empty = false;
 		GFigure roundFig = notNullRoundFigures[rand];
 		int currentFigureOppositeFigureIndex = fg.RoundFigures.IndexOf(roundFig);
@@ -423,7 +423,7 @@ public class GFigure:MonoBehaviour
 					}
 				}
 				random = new System.Random((new System.Random()).Next(0, 1000000));
-				int rand2 = random.Next(0, notEmptyNotExeptionFigs.Count - 1);
+				int rand2 = random.Next(0, notEmptyNotExeptionFigs.Count);
 				roundFig = notEmptyNotExeptionFigs[rand2];
 				currentFigureOppositeFigureIndex = emptyFig.RoundFigures.IndexOf(roundFig);
 				emptyFig.BusyIndexes[currentFigureOppositeFigureIndex] = 1;
@@ -515,7 +515,7 @@ public class GFigure:MonoBehaviour
 			return;
 		}
 		System.Random random = new System.Random((new System.Random()).Next(0, 1000000));
-		int rand = random.Next(0, wFiguresList.Count - 1);
+		int rand = random.Next(0, wFiguresList.Count);
 		fg.empty = false;
 		GFigure wRoundFig = wFiguresList[rand];
 		int fromIndex = fg.RoundFigures.IndexOf(wRoundFig);
@@ -530,7 +530,7 @@ public class GFigure:MonoBehaviour
 		{
 			wRoundFig.BusyIndexes[findex] = 1;
 			wRoundFig.empty = false;
-			GFigure.FillLevel(GFigure.Figures.IndexOf(wRoundFig), rand);
+			GFigure.FillLevel(GFigure.Figures.IndexOf(wRoundFig), fromIndex);
 			if (ind != 0)
 			{
 				return;
@@ -554,7 +554,7 @@ public class GFigure:MonoBehaviour
 					{
 						return;
 					}
-					int rand3 = random.Next(0, wefs.Count - 1);
+					int rand3 = random.Next(0, wefs.Count);
 					emptyFig = wefs[rand3];
 				}
 				if (emptyFig == null)
@@ -587,7 +587,7 @@ public class GFigure:MonoBehaviour
 					ectf = emptyFig.GetNotEmptyLessThenFiveBrunchesConnectionsRoundFigures();
 				}
 				random = new System.Random((new System.Random()).Next(0, 1000000));
-				int rand2 = random.Next(0, ectf.Count - 1);
+				int rand2 = random.Next(0, ectf.Count);
 				wRoundFig = ectf[rand2];
 				fromIndex = emptyFig.RoundFigures.IndexOf(wRoundFig);
 				emptyFig.BusyIndexes[fromIndex] = 1;
@@ -1077,7 +1077,7 @@ public class GFigure:MonoBehaviour
 		int ctr = random.Next(1, 5);
 		if (ctr == 3)
 		{
-			int chan = random.Next(1, 2);
+			int chan = random.Next(1, 3);
 			if (chan == 1)
 			{
 				ctr--;
@@ -1112,7 +1112,7 @@ public class GFigure:MonoBehaviour
 				int ctr = random.Next(1, 5);
 				if (ctr == 3)
 				{
-					int chan = random.Next(1, 2);
+					int chan = random.Next(1, 3);
 					if (chan == 1)
 					{
 						ctr--;

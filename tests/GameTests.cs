@@ -42,7 +42,7 @@ public class GameTests
             int turned = random.Next(1, 5);
             if (turned == 3)
             {
-                turned = random.Next(1, 2) == 1 ? 2 : 4;
+                turned = random.Next(1, 3) == 1 ? 2 : 4;
             }
             for (int k = turned; k % sides != 0; k++)
             {
@@ -259,15 +259,19 @@ public class GameRuleTests : IDisposable
     [InlineData("Quadrogon", "Hard", 4, 16, 0)]
     public void BoardIsBuiltForItsShapeAndItsRandomTreeJoinsEveryTile(string type, string mode, int level, int tiles, int edgeTiles)
     {
-        for (int i = 0; i < 10; i++)
+        HashSet<string> boards = new HashSet<string>();
+        for (int i = 0; i < 20; i++)
         {
             Level(type, mode, level);
+            boards.Add(string.Join(",", GFigure.Figures.Select(f => f.GetCode())));
             Assert.Equal(Enumerable.Range(0, tiles), GFigure.Figures.Select(f => f.Index));
             Assert.Equal(edgeTiles, GFigure.Figures.Count(f => f.RoundFigures.Contains(null)));
             Assert.DoesNotContain(null, GFigure.Figures[0].RoundFigures);
             Assert.DoesNotContain("", GFigure.Figures.Select(f => f.GetCode()));
             Assert.True(GFigure.ControlFiguresProperConnectionsRecurs(GFigure.Figures[0], null));
         }
+        // The 3x3 board has seven trees; one that never picks a tile's last neighbour makes only two.
+        Assert.True(boards.Count > 2, boards.Count.ToString());
     }
 
     [Theory]
