@@ -68,7 +68,7 @@ public static class Program
                 Settle();
                 break;
             case "key":
-                Input.PressKey(words[1] == "menu" ? KeyCode.Menu : KeyCode.Return);
+                Input.PressKey(words[1] == "menu" ? KeyCode.Menu : KeyCode.Escape);
                 Settle();
                 break;
             case "pause":

@@ -93,7 +93,7 @@ public class GameTests
             {
                 run.SetResult("simple", 3, 5, 2);
             }
-            string output = run.Run("Quadrogon", Start("Quadrogon", "Simple", "tap YesPlayNotFinishedGameButton", "wait 0.5", "figure 1", "wait 0.5", "tap BackMenu", "wait 0.4", "show", "tap " + button, "wait 0.2", "show"));
+            string output = run.Run("Quadrogon", Start("Quadrogon", "Simple", "tap YesPlayNotFinishedGameButton", "wait 0.5", "figure 1", "wait 0.5", "tap BackMenu", "wait 0.4", "show", "tap " + button, "wait 0.2", "show", "wait 5.5"));
             string[] shows = output.Split("screen Game");
             Assert.Matches("text TimeTextYourResult: 00:00:(0[7-9]|1)", shows[1]);
             Assert.Contains("text ClicksTextYourResult: 5\ntext ClicksTextBestResult: " + (betterBefore ? 2 : 5) + "\n", shows[1]);
@@ -101,6 +101,8 @@ public class GameTests
             Assert.Contains(after, output.Substring(output.LastIndexOf("screen ")));
             Assert.Contains("clicks_count=\"5\" best_time=\"" + (betterBefore ? "5" : ""), run.Pref("results"));
             Assert.Null(run.Pref("3:Simple"));
+            // The level ended before the banner's delay: only the next game's banner is shown.
+            Assert.Equal(after.StartsWith("camera") ? 1 : 0, Regex.Matches(output, "banner shown").Count);
         }
     }
 

@@ -234,7 +234,6 @@ namespace UnityEngine
     public enum KeyCode
     {
         None,
-        Return,
         Escape,
         Menu
     }

@@ -380,10 +380,10 @@ public class Game : MonoBehaviour {
 	}
 	
 	public void HideMenuImmediately() {
-		SoundMenu.transform.localPosition = new Vector3(scWidthOe/2 + hideWidth/2, 0f, cZ1);
-		MagnetMenu.transform.localPosition = new Vector3(scWidthOe/2 + hideWidth/2, 0f, -cZ1);
-		BackMenu.transform.localPosition = new Vector3(-scWidthOe/2 - hideWidth/2, 0f, cZ1);
-		TimeMenu.transform.localPosition = new Vector3(-scWidthOe/2 - hideWidth/2, 0f, -cZ1);
+		SoundMenu.transform.localPosition = new Vector3(scWidthOe/2 + hideWidth/2, -cZ1, 0f);
+		MagnetMenu.transform.localPosition = new Vector3(scWidthOe/2 + hideWidth/2, cZ1, 0f);
+		BackMenu.transform.localPosition = new Vector3(-scWidthOe/2 - hideWidth/2, cZ1, 0f);
+		TimeMenu.transform.localPosition = new Vector3(-scWidthOe/2 - hideWidth/2, -cZ1, 0f);
 		MenuShown = false;
 		MenuBlocked = false;
 	}
@@ -2567,6 +2567,7 @@ public class Game : MonoBehaviour {
 		}
 		BanerDeleted = true;
 		if(!BanerCreated) {
+			StopAllCoroutines();
 			return;	
 		}
 		MobclixAndroid.destroyBanner();

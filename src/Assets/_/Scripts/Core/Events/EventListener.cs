@@ -84,10 +84,10 @@ public class EventListener : MonoBehaviour {
             if (null != OnAndroidKeyUp_Menu) OnAndroidKeyUp_Menu();
         }
 		
-        if (Input.GetKeyDown(KeyCode.Return)) {
+        if (Input.GetKeyDown(KeyCode.Escape)) {
             if (null != OnAndroidKeyDown_Return) OnAndroidKeyDown_Return();
         }
-        else if (Input.GetKeyUp(KeyCode.Return)) {
+        else if (Input.GetKeyUp(KeyCode.Escape)) {
             if (null != OnAndroidKeyUp_Return) OnAndroidKeyUp_Return();
         }
     }
